@@ -90,6 +90,8 @@ public class RacerController : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
+		CameraFOV ();
+
 		if(racerMode==RacerMode.Realistic)
 		{
 
