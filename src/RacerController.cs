@@ -100,9 +100,8 @@ public class RacerController : MonoBehaviour
 		{
 				bp1.enabled = true;
 				bp2.enabled = true;
-			// This force still uses the previous frame's maxPower, so boosting adds force
-			// proportional to ten times the base power once boost has lasted a frame.
-			rigid.AddForce (transform.forward * maxPower * 10 * Time.deltaTime);
+			// Boost pushes with ten times the saved base power.
+			rigid.AddForce (transform.forward * maxPowerTemp * 10 * Time.deltaTime);
 			// maxPower is rebuilt from maxPowerTemp every frame, so boost gives ten times the base
 			// torque without compounding and drops back on release.
 			maxPower = maxPowerTemp * 10;
@@ -111,7 +110,7 @@ public class RacerController : MonoBehaviour
 		{
 				bp1.enabled = false;
 				bp2.enabled = false;
-			rigid.AddForce (transform.forward * maxPower * Time.deltaTime);
+			rigid.AddForce (transform.forward * maxPowerTemp * Time.deltaTime);
 			maxPower = maxPowerTemp;
 		} 
 
@@ -146,13 +145,13 @@ public class RacerController : MonoBehaviour
 
 					if(steerInput>0)
 					{
-						rigid.transform.Translate(rigid.transform.right * Time.deltaTime * 5.3f);
+						rigid.transform.Translate(Vector3.right * Time.deltaTime * 5.3f);
 						carBody.rotation = new Quaternion(carBody.rotation.x,carBody.rotation.y,Mathf.Lerp(carBody.rotation.z,-recoilValue,Time.deltaTime),1);
 					}
 
 					if(steerInput<0)
 					{
-						rigid.transform.Translate(rigid.transform.right * Time.deltaTime * -5.3f);
+						rigid.transform.Translate(Vector3.right * Time.deltaTime * -5.3f);
 						carBody.rotation = new Quaternion(carBody.rotation.x,carBody.rotation.y,Mathf.Lerp(carBody.rotation.z,recoilValue,Time.deltaTime),1);
 					}
 

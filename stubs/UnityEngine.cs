@@ -38,7 +38,7 @@ namespace UnityEngine
         public Vector3 position, localPosition;
         public Quaternion rotation = new Quaternion(0, 0, 0, 1);
         public Vector3 forward => rotation * new Vector3(0, 0, 1);
-        public Vector3 right => rotation * new Vector3(1, 0, 0);
+        public Vector3 right => rotation * Vector3.right;
         public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
@@ -110,6 +110,7 @@ namespace UnityEngine
     {
         public float x, y, z;
         public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
+        public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
     }

@@ -25,6 +25,9 @@ public class RaceTests
         var widened = Camera.main.fieldOfView;
         Example.Step("");
         Assert.InRange(Camera.main.fieldOfView, 60.0001f, widened - 0.0001f);
+        car.transform.rotation = new Quaternion(0, 1, 0, 0);
+        Example.Step("right");
+        Assert.Equal(0, car.transform.position.x, 4);
     }
 
     [Fact]
