@@ -38,7 +38,6 @@ namespace UnityEngine
         public Vector3 position, localPosition;
         public Quaternion rotation = new Quaternion(0, 0, 0, 1);
         public Vector3 forward => rotation * new Vector3(0, 0, 1);
-        public Vector3 right => rotation * Vector3.right;
         public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
