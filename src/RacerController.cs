@@ -60,7 +60,7 @@ public class RacerController : MonoBehaviour
 			}
 			// In a garage scene the car is only a preview, so its sound is stopped and this
 			// controller turns itself off before Start or Update run.
-			GetComponent<RacerController> ().enabled = false;
+			enabled = false;
 		}
 	}
 
@@ -160,7 +160,7 @@ public class RacerController : MonoBehaviour
 					rigid.transform.rotation = rotationTemp;
 					// The body eases back toward the root's rotation, undoing the lean once
 					// steering stops.
-					carBody.transform.rotation = Quaternion.Lerp(carBody.transform.rotation,transform.rotation,Time.deltaTime * recoilSpeed);
+					carBody.rotation = Quaternion.Lerp(carBody.rotation,transform.rotation,Time.deltaTime * recoilSpeed);
 
 		}
 	}
@@ -185,8 +185,8 @@ public class RacerController : MonoBehaviour
 
 		for (int i = 0; i < wheel_Colliders.Length; i++) {
 			wheel_Colliders[i].GetWorldPose(out pos,out rot);
-			wheel_Transforms[i].transform.position = pos;
-			wheel_Transforms[i].transform.rotation = rot;
+			wheel_Transforms[i].position = pos;
+			wheel_Transforms[i].rotation = rot;
 		}
 	}
 }
